@@ -1,0 +1,9 @@
+/// <summary>
+/// Enemy state; Normal is the default value.
+/// </summary>
+public enum EEtatEnnemi
+{
+    Normal,
+    Stoned,
+    Dead,   
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Trap states; Normal is the default value.
+/// </summary>
+public enum ETrapeState
+{
+    Normal,
+    Activated,
+    Rumbling,
+    Open,
+    
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Something the player can act on through Act.
+/// </summary>
+public interface Interactible
+{
+    void Act();
+}
