@@ -1,9 +1,9 @@
 /// <summary>
-/// Enemy state; Normal is the default value.
+/// Enemy state; Alive is the default value.
 /// </summary>
 public enum EEtatEnnemi
 {
-    Normal,
+    Alive,
     Stoned,
     Dead,   
 }

@@ -43,7 +43,7 @@ public class FullMap : MonoBehaviour
     public void SetMap(InstantiatedRoom room, EDirection directionFrom)
     {
         //si c'est la premiere room on initialise la map
-        if (directionFrom == EDirection.Null)
+        if (directionFrom == EDirection.None)
         {
             EmptyMap();
             // The starting room is always drawn visited at the origin.

@@ -98,7 +98,7 @@ public class UICinematique : MonoBehaviour
 
     private void LeftCinematique()
     {
-        SceneManager.LoadSceneAsync(SceneManager.GetActiveScene().buildIndex + 1);
+        UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex + 1);
     }
     private void ChangementTexte()
     {

@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh start of the game through the Launcher's scenes, with its own save folder; Dispose
+/// restores the static state the game shares between runs.
+/// </summary>
+public sealed class GameRun : IDisposable
+{
+    public readonly string DataPath;
+
+    public GameRun(string dataPath = null, bool start = true)
+    {
+        DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid());
+        Directory.CreateDirectory(DataPath);
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+        Engine.Reset();
+        Scenes.Register();
+        if (start) ConsolePlayer.Start();
+    }
+
+    /// <summary>Starts a new process-like run on the same save folder.</summary>
+    public GameRun Restart()
+    {
+        Engine.Quit();
+        RestoreStatics();
+        return new GameRun(DataPath);
+    }
+
+    public static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+    public void Press(params KeyCode[] keys) => ConsolePlayer.Press(keys);
+    public void Wait(float seconds) => ConsolePlayer.Wait(seconds);
+    public void Click(string button) => ConsolePlayer.Click(button);
+    public void Slide(string slider, float value) => ConsolePlayer.Slide(slider, value);
+
+    /// <summary>Skips the intro: two key presses.</summary>
+    public void ToMenu()
+    {
+        Press(KeyCode.Space);
+        Press(KeyCode.Space);
+        Assert.Equal("Menu", Scene);
+    }
+
+    public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+
+    static void RestoreStatics()
+    {
+        InputManager.SetLeft(KeyCode.LeftArrow);
+        InputManager.SetRight(KeyCode.RightArrow);
+        InputManager.SetUp(KeyCode.UpArrow);
+        InputManager.SetDown(KeyCode.DownArrow);
+        InputManager.SetSkip(KeyCode.LeftControl);
+        InputManager.SetLyre(KeyCode.Space);
+        InputManager.SetInteract(KeyCode.Return);
+        InputManager.SetMenu(KeyCode.Escape);
+        GameManager.tempsAction = 1f;
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        RestoreStatics();
+        try { Directory.Delete(DataPath, true); } catch (IOException) { }
+    }
+}
