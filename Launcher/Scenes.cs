@@ -157,7 +157,6 @@ public static partial class Scenes
         }
     }
 
-    static void BuildGame() { }
 
     static void BuildGameOver() { }
 

@@ -1,11 +1,12 @@
 /// <summary>
-/// Four directions, with None for no direction.
+/// Four directions, with None for no direction. Each direction is a single bit, so
+/// LevelGenerator can add them as flags.
 /// </summary>
 public enum EDirection
 {
-    None,
-    Left,
-    Right,
-    Up,
-    Down
+    None = 0,
+    Left = 1,
+    Right = 2,
+    Up = 4,
+    Down = 8
 }

@@ -1,7 +1,12 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class RockDetonnant : Partition
 {
+    public RockDetonnant() : base(new List<EDirection> { EDirection.Down, EDirection.Left, EDirection.Down }, 2, "RockDetonnant")
+    {
+    }
+
     public override void PartUpdate()
     {
         // The effect is shown before the bombs resolve.

@@ -47,6 +47,23 @@ public sealed class GameRun : IDisposable
         Assert.Equal("Menu", Scene);
     }
 
+    /// <summary>Menu, New game: the tutorial's first room, ready for input.</summary>
+    public void NewGame()
+    {
+        ToMenu();
+        Click("NewGameButton");
+        Assert.True(GameManager.Instance.levelCreated);
+    }
+
+    public void Walk(KeyCode key, int steps)
+    {
+        for (int i = 0; i < steps; i++) Press(key);
+    }
+
+    public static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected == actual, $"expected {expected}, got {actual}");
+
+    public static Vector2 PlayerPosition => GameManager.Instance.m_player.transform.position;
+
     public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 
     static void RestoreStatics()

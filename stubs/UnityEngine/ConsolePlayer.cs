@@ -124,7 +124,7 @@ namespace UnityEngine
             foreach (Component c in go.m_components)
             {
                 if (c is TMP_Text text && text.enabled && text.text.Length > 0) texts.Add("\"" + text.text + "\"");
-                else if (c is Image image && image.enabled) images.Add(go.name);
+                else if (c is Image image && image.enabled) images.Add(image.sprite != null ? go.name + ":" + image.sprite.name : go.name);
                 else if (c is Slider slider && slider.enabled) texts.Add(go.name + "=" + slider.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
             }
             foreach (Transform child in t.m_children.ToList()) Collect(child, texts, images, false);

@@ -107,6 +107,7 @@ namespace UnityEngine
             public float length;
             public string animationEvent;
             public StateMachineBehaviour behaviour;
+            public Sprite sprite;
         }
 
         public List<Clip> m_clips = new List<Clip>();
@@ -114,10 +115,13 @@ namespace UnityEngine
         [NonSerialized] Clip m_playing;
         [NonSerialized] float m_elapsed;
 
-        /// <summary>Registers a clip (stand-in for the controller asset).</summary>
-        public Animator AddClip(string name, string parameter, object value, float length, string animationEvent = null, StateMachineBehaviour behaviour = null)
+        /// <summary>
+        /// Registers a clip (stand-in for the controller asset). A clip with a sprite shows it on
+        /// the object's SpriteRenderer from when it plays.
+        /// </summary>
+        public Animator AddClip(string name, string parameter, object value, float length, string animationEvent = null, StateMachineBehaviour behaviour = null, Sprite sprite = null)
         {
-            m_clips.Add(new Clip { name = name, parameter = parameter, value = value, length = length, animationEvent = animationEvent, behaviour = behaviour });
+            m_clips.Add(new Clip { name = name, parameter = parameter, value = value, length = length, animationEvent = animationEvent, behaviour = behaviour, sprite = sprite });
             return this;
         }
 
@@ -143,6 +147,8 @@ namespace UnityEngine
         {
             m_playing = clip;
             m_elapsed = 0;
+            SpriteRenderer renderer = GetComponent<SpriteRenderer>();
+            if (clip.sprite != null && renderer != null) renderer.sprite = clip.sprite;
             clip.behaviour?.OnStateEnter(this, new AnimatorStateInfo { length = clip.length }, 0);
         }
 

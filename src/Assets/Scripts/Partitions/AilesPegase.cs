@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Assets.Scripts.Partitions
@@ -7,6 +8,10 @@ namespace Assets.Scripts.Partitions
     /// </summary>
     public class AilesPegase : Partition
     {
+        public AilesPegase() : base(new List<EDirection> { EDirection.Right, EDirection.Up, EDirection.Right, EDirection.Up }, 3, "AilesPegase")
+        {
+        }
+
         public override void PartUpdate()
         {
             GameManager.Instance.m_player.m_canFly = true;

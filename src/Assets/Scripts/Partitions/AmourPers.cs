@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Assets.Scripts.Partitions
@@ -8,6 +9,10 @@ namespace Assets.Scripts.Partitions
     /// </summary>
     public class AmourPers : Partition
     {
+        public AmourPers() : base(new List<EDirection> { EDirection.Up, EDirection.Down, EDirection.Up, EDirection.Down }, 4, "AmourPers")
+        {
+        }
+
         public override void PartUpdate()
         {
             GameManager gM = GameManager.Instance;

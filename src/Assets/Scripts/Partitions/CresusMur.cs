@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Assets.Scripts.Partitions
@@ -7,6 +8,10 @@ namespace Assets.Scripts.Partitions
     /// </summary>
     public class CresusMur : Partition
     {
+        public CresusMur() : base(new List<EDirection> { EDirection.Left, EDirection.Down, EDirection.Right, EDirection.Up }, 5, "CresusMur")
+        {
+        }
+
         
 
         public override void PartUpdate()

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
@@ -9,6 +10,10 @@ namespace Assets.Scripts.Partitions
     /// </summary>
     public class Degrader : Partition
     {
+        public Degrader() : base(new List<EDirection> { EDirection.Up, EDirection.Left, EDirection.Down, EDirection.Right }, 0, "Degrader")
+        {
+        }
+
         public override void PartUpdate()
         {
             ApplyEffect();

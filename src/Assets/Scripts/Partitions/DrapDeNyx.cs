@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Assets.Scripts.Partitions
@@ -7,6 +8,10 @@ namespace Assets.Scripts.Partitions
     /// </summary>
     public class DrapDeNyx : Partition
     {
+        public DrapDeNyx() : base(new List<EDirection> { EDirection.Down, EDirection.Down, EDirection.Up }, 3, "DrapDeNyx")
+        {
+        }
+
         public override void PartUpdate()
         {
             

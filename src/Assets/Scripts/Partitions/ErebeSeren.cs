@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Assets.Scripts.Partitions
@@ -7,6 +8,9 @@ namespace Assets.Scripts.Partitions
     /// </summary>
     public class ErebeSeren : Partition
     {
+        public ErebeSeren() : base(new List<EDirection> { EDirection.Left, EDirection.Right, EDirection.Left }, 3, "ErebeSeren")
+        {
+        }
 
         public override void PartUpdate()
         {

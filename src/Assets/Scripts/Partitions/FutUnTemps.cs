@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Assets.Scripts.Partitions
@@ -7,6 +8,9 @@ namespace Assets.Scripts.Partitions
     /// </summary>
     public class FutUnTemps : Partition
     {
+        public FutUnTemps() : base(new List<EDirection> { EDirection.Right, EDirection.Left, EDirection.Right, EDirection.Left }, 4, "FutUnTemps")
+        {
+        }
 
         public override void PartUpdate()
         {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Assets.Scripts.Partitions
@@ -7,6 +8,10 @@ namespace Assets.Scripts.Partitions
     /// </summary>
     public class Gamme : Partition
     {
+        public Gamme() : base(new List<EDirection> { EDirection.Left, EDirection.Up, EDirection.Right, EDirection.Down }, 4, "Gammes")
+        {
+        }
+
         public override void PartUpdate()
         {
             foreach (Partition part in GameManager.Instance.m_knownPartitions)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Assets.Scripts.Partitions
@@ -7,6 +8,10 @@ namespace Assets.Scripts.Partitions
     /// </summary>
     public class HerculeLam : Partition
     {
+        public HerculeLam() : base(new List<EDirection> { EDirection.Up, EDirection.Right, EDirection.Up }, 2, "HerculeLam")
+        {
+        }
+
         public override void PartUpdate()
         {
             
