@@ -72,6 +72,8 @@ public static partial class Scenes
         var playerAnimator = player.AddComponent<Animator>();
         playerAnimator.AddClip("Invisible", "Invis", true, 0.5f, sprite: new Sprite("i Orpheus, invisible"));
         playerAnimator.AddClip("Visible", "Invis", false, 0.5f, sprite: new Sprite("@ Orpheus"));
+        // The death clip's animation event is what reaches the game over.
+        playerAnimator.AddClip("Death", "IsDead", true, 1f, "GameOver", sprite: new Sprite("% Orpheus, dead"));
         controller.m_spriteRenderer = Art(player, "@ Orpheus", 3);
 
         // Offset so tiles centre on nodes.

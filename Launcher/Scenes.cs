@@ -158,7 +158,16 @@ public static partial class Scenes
     }
 
 
-    static void BuildGameOver() { }
+    static void BuildGameOver()
+    {
+        GameObject canvas = Canvas("GameOver");
+        var gameOver = canvas.AddComponent<GameOver>();
+        gameOver.m_floorText = Text(canvas.transform, "FloorText", "").gameObject;
+        gameOver.m_goldText = Text(canvas.transform, "GoldText", "").gameObject;
+        gameOver.m_enemiesText = Text(canvas.transform, "EnemiesText", "").gameObject;
+        gameOver.m_roomText = Text(canvas.transform, "RoomText", "").gameObject;
+        Btn(canvas.transform, "BackToMenuButton", "Back to the menu", gameOver.BackToMenuClicked);
+    }
 
     static void BuildEndlessCorridor() { }
 }

@@ -182,10 +182,17 @@ public class GameManager : MonoBehaviour
         if (IsGamePaused)
             return;
 
-        // The skip request is cleared at the start of every frame, so it only matters if set and
-        // read within the same frame.
+        // The skip request is cleared at the start of every frame and set just below by a mouse
+        // click, so it only matters within the frame of the click.
         if (m_shortcutAnimations)
             m_shortcutAnimations = false;
+
+        // A click cuts the observers' animations short, and PassAnimationsOnClick ends the turn.
+        if (Input.GetMouseButtonDown(0))
+        {
+            m_shortcutAnimations = true;
+            RefreshPlayerObserveurs();
+        }
 
         // Only one input is handled per frame, in this priority order.
         if (InputManager.GetLeftDown())

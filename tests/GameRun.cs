@@ -60,6 +60,24 @@ public sealed class GameRun : IDisposable
         for (int i = 0; i < steps; i++) Press(key);
     }
 
+    /// <summary>Node of the current room, in nodes from its centre.</summary>
+    public static Node NodeAt(int x, int y)
+    {
+        InstantiatedRoom room = GameManager.Instance.m_currentRoom;
+        return GameManager.Instance.m_customGrid.GetNodeAtPosition(new Vector2((room.m_coordinate.x + x) * 1.6f, (room.m_coordinate.y + y) * 1.6f));
+    }
+
+    /// <summary>Spawns a prefab on a node of the current room, as the room spawns its enemies; the object settles on the grid at the next frame.</summary>
+    public T Spawn<T>(GameObject prefab, int x, int y) where T : Component
+    {
+        var spawned = UnityEngine.Object.Instantiate(prefab, NodeAt(x, y).m_position, Quaternion.identity).GetComponent<T>();
+        if (spawned is Enemy enemy) GameManager.Instance.m_currentRoom.m_enemiesObjects.Add(enemy);
+        Wait(0.1f);
+        return spawned;
+    }
+
+    public Enemy Spawn(EEnemyType type, int x, int y) => Spawn<Enemy>(CustomDictionary.GetEnemyObject(type), x, y);
+
     public static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected == actual, $"expected {expected}, got {actual}");
 
     public static Vector2 PlayerPosition => GameManager.Instance.m_player.transform.position;

@@ -39,6 +39,7 @@ namespace UnityEngine
 
         static T Clone<T>(T original, Transform parent, Action<Transform> place) where T : Object
         {
+            if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is ScriptableObject so) return (T)(Object)Cloner.CloneScriptable(so);
             GameObject source = original is Component c ? c.gameObject : (GameObject)(Object)original;
             GameObject clone = Cloner.CloneTree(source, out var map);
