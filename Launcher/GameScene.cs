@@ -85,8 +85,9 @@ public static partial class Scenes
 
         HUD hud = BuildHud(out GameObject map);
         hud.uiDialogue = BuildDialogue();
-        BuildShop();
+        // Built before the shop, so that on Escape the pause menu sees the shop's pause first.
         BuildPauseMenu(map, hud.miniMap.gameObject);
+        BuildShop();
     }
 
     /// <summary>The fade: out when the scene starts (then hidden), in on the FadeIn trigger.</summary>

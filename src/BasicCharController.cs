@@ -349,7 +349,7 @@ public class BasicCharController : Spawnable
 
             isHit = false;
         }
-        else if (m_isInvisible)
+        else if (isHit && m_isInvisible)
         {
             m_isInvisible = false;
             isHit = false;

@@ -180,7 +180,8 @@ public class UIMarchand : MonoBehaviour
     private void UpdateColorArticle(Button article)
     {
         int nb_Oboles = int.Parse(m_nbOboles.text);
-        TextMeshProUGUI prix_texte = article.gameObject.transform.Find("Prix").GetComponentInChildren<TextMeshProUGUI>();
+        // Article 3 is coloured too while hidden, so the lookup includes inactive objects.
+        TextMeshProUGUI prix_texte = article.gameObject.transform.Find("Prix").GetComponentInChildren<TextMeshProUGUI>(true);
         int prix = int.Parse(prix_texte.text);
         if (prix > nb_Oboles)
         {

@@ -78,6 +78,27 @@ public sealed class GameRun : IDisposable
 
     public Enemy Spawn(EEnemyType type, int x, int y) => Spawn<Enemy>(CustomDictionary.GetEnemyObject(type), x, y);
 
+    public static KeyCode Key(EDirection d) =>
+        d == EDirection.Left ? KeyCode.LeftArrow : d == EDirection.Right ? KeyCode.RightArrow : d == EDirection.Up ? KeyCode.UpArrow : KeyCode.DownArrow;
+
+    /// <summary>Space, then the melody's notes on the lyre.</summary>
+    public void Play(Partition partition)
+    {
+        Press(KeyCode.Space);
+        foreach (EDirection note in partition.m_notes) Press(Key(note));
+    }
+
+    /// <summary>Learns melody i, as Apollo's arrow and the sellers teach them.</summary>
+    public static Partition Learn(int index)
+    {
+        Partition partition = CustomDictionary.GetPartition(index);
+        GameManager.Instance.m_knownPartitions.Add(partition);
+        return partition;
+    }
+
+    /// <summary>The dialogue's current line, once typed.</summary>
+    public static string DialogueLine => GameManager.Instance.m_hud.uiDialogue.m_dialogueText.text;
+
     public static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected == actual, $"expected {expected}, got {actual}");
 
     public static Vector2 PlayerPosition => GameManager.Instance.m_player.transform.position;

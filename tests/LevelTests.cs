@@ -35,7 +35,8 @@ public class LevelTests
         Assert.True(gm.IsDialogPaused);
         run.Walk(KeyCode.Space, 4);
         Assert.Equal(0, gm.m_level);
-        Assert.True(gm.m_levelRooms.Count >= 12);
+        Assert.Single(gm.m_levelRooms.Values, r => r.m_room.m_specialRoomType == ESpecialRoomType.NextStage);
+        Assert.Single(gm.m_levelRooms.Values, r => r.m_room.m_specialRoomType == ESpecialRoomType.Shop);
     }
 
     [Fact]

@@ -81,16 +81,19 @@ namespace UnityEngine
         /// <summary>Clicks the active, enabled, interactable Button of that name, then runs 4 s.</summary>
         public static void Click(string name)
         {
-            Button button = Engine.Live<Button>().FirstOrDefault(b => b.name == name && b.enabled && b.interactable)
+            Button button = Engine.Live<Button>().FirstOrDefault(b => b.name == name && b.enabled && b.interactable && Shown(b.transform))
                 ?? throw new ArgumentException("no clickable button " + name);
             button.onClick.Invoke();
             Wait(PressSeconds);
         }
 
+        /// <summary>A disabled Canvas hides what it holds, and it can't be clicked.</summary>
+        static bool Shown(Transform t) => t == null || (t.GetComponent<Canvas>() is not Canvas c || c.enabled) && Shown(t.parent);
+
         /// <summary>Sets the Slider's value (its onValueChanged runs), then runs one frame.</summary>
         public static void Slide(string name, float value)
         {
-            Slider slider = Engine.Live<Slider>().FirstOrDefault(s => s.name == name && s.enabled)
+            Slider slider = Engine.Live<Slider>().FirstOrDefault(s => s.name == name && s.enabled && Shown(s.transform))
                 ?? throw new ArgumentException("no slider " + name);
             slider.value = value;
             Engine.Frame();
@@ -108,7 +111,10 @@ namespace UnityEngine
                 var images = new List<string>();
                 Collect(canvas.transform, texts, images, true);
                 sb.AppendLine("[" + canvas.name + "] " + string.Join("  ", texts));
-                if (images.Count > 0) sb.AppendLine("    " + string.Join(" ", images));
+                // Repeats in a row are counted: "Note(Clone):note x3".
+                var shown = images.Select((image, i) => (image, i)).Where(p => p.i == 0 || images[p.i - 1] != p.image)
+                    .Select(p => { int n = images.Skip(p.i).TakeWhile(x => x == p.image).Count(); return n > 1 ? p.image + " x" + n : p.image; });
+                if (images.Count > 0) sb.AppendLine("    " + string.Join(" ", shown));
             }
             var playing = Engine.Live<AudioSource>().Where(a => a.isPlaying).Select(a => a.name).ToList();
             if (playing.Count > 0) sb.AppendLine("Playing: " + string.Join(", ", playing));

@@ -8,7 +8,7 @@ namespace Assets.Scripts.Partitions
     /// </summary>
     public class AilesPegase : Partition
     {
-        public AilesPegase() : base(new List<EDirection> { EDirection.Right, EDirection.Up, EDirection.Right, EDirection.Up }, 3, "AilesPegase")
+        public AilesPegase() : base(new List<EDirection> { EDirection.Right, EDirection.Up, EDirection.Right, EDirection.Down }, 3, "AilesPegase")
         {
         }
 

@@ -8,7 +8,7 @@ namespace Assets.Scripts.Partitions
     /// </summary>
     public class FutUnTemps : Partition
     {
-        public FutUnTemps() : base(new List<EDirection> { EDirection.Right, EDirection.Left, EDirection.Right, EDirection.Left }, 4, "FutUnTemps")
+        public FutUnTemps() : base(new List<EDirection> { EDirection.Right, EDirection.Left, EDirection.Right, EDirection.Down }, 4, "FutUnTemps")
         {
         }
 
