@@ -169,5 +169,14 @@ public static partial class Scenes
         Btn(canvas.transform, "BackToMenuButton", "Back to the menu", gameOver.BackToMenuClicked);
     }
 
-    static void BuildEndlessCorridor() { }
+    static void BuildEndlessCorridor()
+    {
+        Obj("EndlessCorridor").AddComponent<EndlessCorridor>();
+        Obj("Tilemap").AddComponent<UnityEngine.Tilemaps.Tilemap>().transform.position = new Vector3(-0.8f, -0.8f, 0);
+        GameObject eurydice = Obj("Eurydice");
+        eurydice.AddComponent<SpriteRenderer>().sprite = new Sprite("E Eurydice");
+        eurydice.AddComponent<Animator>().AddClip("Death", "IsDead", true, 1f, sprite: new Sprite("% Eurydice, dead"));
+        Obj("Main Camera").AddComponent<Camera>().transform.position = new Vector3(0, 1.6f, -10);
+        BlackFade(Canvas("Fade").transform);
+    }
 }

@@ -27,8 +27,8 @@ public class Charon : Spawnable, Interactible
         uiDialogue.SetImage(GetComponentInChildren<SpriteRenderer>().sprite);
         uiDialogue.SetSize(600, 1000);
 
-        // Levels 2, 4 and 6 offer payment; levels 3 and 4 without coins only show a refusal line.
-        // Any other level shows no dialogue.
+        // Levels 2, 4 and 6 offer payment; on levels 4 and 6 a player without coins gets the same
+        // offer with no payment behind it. Any other level shows no dialogue.
         if (currentLevel == -1)
         {
             uiDialogue.AddCallback(NextStage);
@@ -58,11 +58,11 @@ public class Charon : Spawnable, Interactible
         }
         else
         {
-            if (currentLevel == 3)
+            if (currentLevel == 4)
             {
                 uiDialogue.EnableUIDialogue(40);
             }
-            else if (currentLevel == 4)
+            else if (currentLevel == 6)
             {
                 uiDialogue.EnableUIDialogue(41);
             }

@@ -137,7 +137,7 @@ public class Minotaure : Enemy
 
             if (nextNode.GetObject() != null)
             {
-                if (nextNode.GetObject().GetType().Name == "Mirroir" || 
+                if (nextNode.GetObject().GetType().Name == "Mirror" || 
                     nextNode.GetObject().GetType().Name == "Rock" ||
                     nextNode.GetObject().GetType().Name == "AppoloArrow")
                 {

@@ -101,6 +101,23 @@ public sealed class GameRun : IDisposable
 
     public static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected == actual, $"expected {expected}, got {actual}");
 
+    /// <summary>Space until the open dialogue closes.</summary>
+    public void Talk()
+    {
+        while (GameManager.Instance.IsDialogPaused) Press(KeyCode.Space);
+    }
+
+    /// <summary>N (the debug key) until that level, through the arrow's and the bosses' speeches.</summary>
+    public void ToLevel(int level)
+    {
+        while (GameManager.Instance.m_level < level)
+        {
+            Press(KeyCode.N);
+            Wait(2);
+            Talk();
+        }
+    }
+
     public static Vector2 PlayerPosition => GameManager.Instance.m_player.transform.position;
 
     public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
