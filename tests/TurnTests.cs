@@ -78,6 +78,9 @@ public class TurnTests
         run.NewGame();
         BasicCharController player = GameManager.Instance.m_player;
         player.m_isInvisible = true;
+        // A turn without a hit keeps it.
+        player.GetDamaged();
+        Assert.True(player.m_isInvisible);
         player.ResolveAttack(EAttackType.Normal);
         player.GetDamaged();
         Assert.Equal(3, Stats.GetLife());

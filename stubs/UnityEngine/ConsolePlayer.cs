@@ -27,7 +27,11 @@ namespace UnityEngine
                 if (line.Length == 0) continue;
                 if (line == "quit") break;
                 try { Command(line); }
-                catch (ArgumentException e) { output.WriteLine(e.Message); continue; }
+                catch (Exception e) when (e is ArgumentException or FormatException or IndexOutOfRangeException)
+                {
+                    output.WriteLine("? " + e.Message);
+                    continue;
+                }
                 output.Write(Screen());
             }
             Engine.Quit();
@@ -110,6 +114,7 @@ namespace UnityEngine
                 var texts = new List<string>();
                 var images = new List<string>();
                 Collect(canvas.transform, texts, images, true);
+                if (texts.Count + images.Count == 0) continue;
                 sb.AppendLine("[" + canvas.name + "] " + string.Join("  ", texts));
                 // Repeats in a row are counted: "Note(Clone):note x3".
                 var shown = images.Select((image, i) => (image, i)).Where(p => p.i == 0 || images[p.i - 1] != p.image)
