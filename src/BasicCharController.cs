@@ -388,7 +388,8 @@ public class BasicCharController : Spawnable
     private IEnumerator GameOverCoroutine()
     {
         // The save is written with canContinue false before the fade, so a run that has ended
-        // cannot be continued.
+        // cannot be continued; the flag keeps it so when the program quits on the game over.
+        GameManager.Instance.m_canContinue = false;
         SaveSystem.SavePlayer(GameManager.Instance.m_playerStats, false);
 
         yield return new WaitForSeconds(1f);

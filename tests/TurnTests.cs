@@ -66,6 +66,9 @@ public class TurnTests
         Assert.Equal("Floor 1", GameRun.Find<TMP_Text>("FloorText").text);
         Assert.Equal("4 enemies killed", GameRun.Find<TMP_Text>("EnemiesText").text);
         Assert.Equal("2 rooms cleared", GameRun.Find<TMP_Text>("RoomText").text);
+        // Quitting on the game over screen keeps the run ended.
+        Engine.Quit();
+        Assert.False(SaveSystem.LoadPlayer().m_canContinue);
         run.Click("BackToMenuButton");
         Assert.Equal("Menu", GameRun.Scene);
         Assert.False(GameRun.Find<Button>("ContinueButton").enabled);
