@@ -66,7 +66,7 @@ public class BossTests
             Stats.SetLife(3);
             run.Walk(KeyCode.LeftControl, 2);
         }
-        Assert.Equal(0, minotaure.m_life);
+        Assert.True(minotaure.IsDead());
         run.Walk(KeyCode.LeftControl, 2);
         Assert.Empty(GM.m_currentRoom.m_enemiesObjects);
         Stats.SetLife(3);

@@ -21,6 +21,8 @@ public sealed class GameRun : IDisposable
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
         Engine.Reset();
+        // Levels, drops and spawns are drawn at random: the same draws each run.
+        UnityEngine.Random.InitState(7);
         Scenes.Register();
         if (start) ConsolePlayer.Start();
     }
