@@ -68,25 +68,26 @@ public class AppoloArrow : Spawnable, Interactible
         // taught at the third dialogue instead.
         if (m_currentDialogue == 0)
         {
-            if (m_currentEtage == 0)
+            if (m_currentEtage == 0 && !GameManager.Instance.m_knownPartitions.Contains(CustomDictionary.m_partitions[0]))
             {
                 GameManager.Instance.m_knownPartitions.Add(CustomDictionary.GetPartition(0));
             }
-            else if (m_currentEtage == 1)
+            else if (m_currentEtage == 1 && !GameManager.Instance.m_knownPartitions.Contains(CustomDictionary.m_partitions[2]))
             {
                 GameManager.Instance.m_knownPartitions.Add(CustomDictionary.GetPartition(2));
             }
-            else if (m_currentEtage == 2)
+            else if (m_currentEtage == 2 && !GameManager.Instance.m_knownPartitions.Contains(CustomDictionary.m_partitions[6]))
             {
                 GameManager.Instance.m_knownPartitions.Add(CustomDictionary.GetPartition(6));
             }
-            else if (m_currentEtage == 3)
+            else if (m_currentEtage == 3 && !GameManager.Instance.m_knownPartitions.Contains(CustomDictionary.m_partitions[4]))
             {
                 GameManager.Instance.m_knownPartitions.Add(CustomDictionary.GetPartition(4));
             }
         }
 
-        if (m_currentEtage == 4 && m_currentDialogue == 2)
+        if (m_currentEtage == 4 && m_currentDialogue == 2
+            && !GameManager.Instance.m_knownPartitions.Contains(CustomDictionary.m_partitions[8]))
         {
             GameManager.Instance.m_knownPartitions.Add(CustomDictionary.GetPartition(8));
         }

@@ -84,8 +84,10 @@ public class Cerbere : EnnemiDistance
 
     public void AddPartition()
     {
-        Partition p = CustomDictionary.GetPartition(9);
-        GameManager.Instance.m_knownPartitions.Add(p);
+        if (!GameManager.Instance.m_knownPartitions.Contains(CustomDictionary.m_partitions[9]))
+        {
+            GameManager.Instance.m_knownPartitions.Add(CustomDictionary.GetPartition(9));
+        }
         GameManager.Instance.m_hud.transform.Find("Partitions/Degrader")
             .gameObject.SetActive(true);
     }

@@ -7,7 +7,7 @@ public class EnnemiDistance : Enemy
 {
     protected List<Node> targets;
     public Projectile projectile;
-    void Start()
+    public override void Start()
     {
         base.Start();
         m_distanceAtk = true;

@@ -50,10 +50,8 @@ public static class LevelGenerator
 
             Vector3Int randomOpenedCase = openedRoom[Random.Range(0, openedRoom.Count)];
 
-            // Remove drops only one copy of a duplicated frontier entry. The cell can be drawn
-            // again later, and OpenRoom then re-adds neighbours that are already open, but setting
-            // true a second time does not grow the room count.
-            openedRoom.Remove(randomOpenedCase);
+            // Every copy of the drawn cell leaves the frontier, so each pass opens a new cell.
+            openedRoom.RemoveAll(room => room == randomOpenedCase);
 
             level[randomOpenedCase.x, randomOpenedCase.y] = true;
 

@@ -178,7 +178,9 @@ public class Minotaure : Enemy
         SpawnEnemy(tmpNode, m_bombe);
 
         // EndTurn then EnemyActions resume the enemy turn that the charge paused.
+        // A frame passes so the new bomb's Start runs before it acts.
         GameManager.Instance.EndTurn();
+        yield return null;
         GameManager.Instance.EnemyActions();
     }
 

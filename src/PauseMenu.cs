@@ -48,9 +48,9 @@ public class PauseMenu : Menu
 
     private void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (InputManager.GetMenuDown())
         {
-            // While a dialogue is open Escape does nothing, neither pausing nor resuming.
+            // While a dialogue is open the Menu control does nothing, neither pausing nor resuming.
             if (GameManager.Instance.IsGamePaused && !GameManager.Instance.IsDialogPaused)
             {
                 Resume();

@@ -91,6 +91,28 @@ public class BossTests
     }
 
     [Fact]
+    public void TheBombLeftByTheMinotaursChargeWarnsBeforeItExplodes()
+    {
+        using var run = new GameRun();
+        run.NewGame();
+        run.ToLevel(2);
+        var minotaure = Boss<Minotaure>();
+        run.Press(KeyCode.LeftControl);
+        // The charge passes over flyable nodes; the bomb can only land right of Orpheus.
+        foreach (Node node in GM.m_customGrid.m_nodes) node.m_walkable = node == GameRun.NodeAt(1, 0);
+        Stats.SetLife(3);
+        run.Press(KeyCode.LeftControl);
+        Bombe bomb = GM.m_currentRoom.m_enemiesObjects.OfType<Bombe>().Single();
+        Assert.Same(GameRun.NodeAt(1, 0), bomb.m_currentNode);
+        Assert.Equal(EDirection.Left, bomb.m_attackPrepared);
+        Assert.NotNull(GameObject.Find("PointExclamation(Clone)"));
+        int life = Stats.GetLife();
+        run.Press(KeyCode.LeftControl);
+        Assert.True(bomb.IsDead());
+        Assert.Equal(life - 1, Stats.GetLife());
+    }
+
+    [Fact]
     public void TheMinotaursChargeStopsBeforeAMirror()
     {
         using var run = new GameRun();
@@ -123,6 +145,20 @@ public class BossTests
     }
 
     [Fact]
+    public void AfterContinueDuringTheCerberusFightTheBossMelodyStillHurtsHim()
+    {
+        using var run = new GameRun();
+        run.NewGame();
+        run.ToLevel(4);
+        run.QuitToMenuAndContinue();
+        Partition degrader = CustomDictionary.m_partitions[9];
+        Assert.Single(GM.m_knownPartitions, p => p == degrader);
+        Stats.SetLife(3);
+        run.Play(degrader);
+        Assert.Equal(2, Boss<Cerbere>().m_nbLife);
+    }
+
+    [Fact]
     public void MedusaFallsToHerOwnLaserSentBackByAMirror()
     {
         using var run = new GameRun();
@@ -139,6 +175,19 @@ public class BossTests
         Assert.True(medusa.IsDead());
         run.Press(KeyCode.LeftControl);
         Assert.Empty(GM.m_currentRoom.m_enemiesObjects);
+    }
+
+    [Fact]
+    public void MedusaAimsHerLaserAtOrpheusDownAClearLine()
+    {
+        using var run = new GameRun();
+        run.NewGame();
+        run.ToLevel(6);
+        var medusa = Boss<Medusa>();
+        run.Walk(KeyCode.DownArrow, 3);
+        Assert.Same(GameRun.NodeAt(0, 2), medusa.m_currentNode);
+        Assert.Equal(EDirection.Down, medusa.m_attackPrepared);
+        Assert.NotNull(GameObject.Find("PointExclamation(Clone)"));
     }
 
     [Fact]

@@ -120,6 +120,15 @@ public sealed class GameRun : IDisposable
         }
     }
 
+    /// <summary>Escape, Quit to menu, then Continue, through the arrow's speech.</summary>
+    public void QuitToMenuAndContinue()
+    {
+        Press(KeyCode.Escape);
+        Click("QuitToMenuButton");
+        Click("ContinueButton");
+        Talk();
+    }
+
     public static Vector2 PlayerPosition => GameManager.Instance.m_player.transform.position;
 
     public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();

@@ -77,7 +77,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void GeneratedLevelsOnlyHaveDoorsToRoomsThatExist()
+    public void GeneratedLevelsHaveTheirRoomCountAllReachedThroughDoorsToRoomsThatExist()
     {
         using var run = new GameRun();
         run.NewGame();
@@ -89,16 +89,29 @@ public class LevelTests
                 GameManager.Instance.m_level = level;
                 var rooms = new Dictionary<Vector2Int, InstantiatedRoom>();
                 Vector2Int origin = Vector2Int.zero;
-                LevelGenerator.GenerateLevel(level == 7 ? 20 : 10, ref origin, ref rooms);
+                int size = level == 7 ? 20 : 10;
+                LevelGenerator.GenerateLevel(size, ref origin, ref rooms);
                 Assert.Equal(ESpecialRoomType.None, rooms[origin].m_room.m_specialRoomType);
                 Assert.Single(rooms.Values, r => r.m_room.m_specialRoomType == ESpecialRoomType.NextStage);
-                foreach (var (at, room) in rooms)
+                Assert.Equal(size, rooms.Values.Count(r => r.m_room.m_specialRoomType == ESpecialRoomType.None));
+                var reached = new HashSet<Vector2Int> { origin };
+                var next = new Queue<Vector2Int>(reached);
+                while (next.Count > 0)
                 {
-                    if (room.m_hasEntranceLeft) Assert.True(rooms.ContainsKey(at + new Vector2Int(-1, 0)));
-                    if (room.m_hasEntranceRight) Assert.True(rooms.ContainsKey(at + new Vector2Int(1, 0)));
-                    if (room.m_hasEntranceUp) Assert.True(rooms.ContainsKey(at + new Vector2Int(0, -1)));
-                    if (room.m_hasEntranceDown) Assert.True(rooms.ContainsKey(at + new Vector2Int(0, 1)));
+                    Vector2Int at = next.Dequeue();
+                    InstantiatedRoom room = rooms[at];
+                    var doors = new List<Vector2Int>();
+                    if (room.m_hasEntranceLeft) doors.Add(at + new Vector2Int(-1, 0));
+                    if (room.m_hasEntranceRight) doors.Add(at + new Vector2Int(1, 0));
+                    if (room.m_hasEntranceUp) doors.Add(at + new Vector2Int(0, -1));
+                    if (room.m_hasEntranceDown) doors.Add(at + new Vector2Int(0, 1));
+                    foreach (Vector2Int door in doors)
+                    {
+                        Assert.True(rooms.ContainsKey(door));
+                        if (reached.Add(door)) next.Enqueue(door);
+                    }
                 }
+                Assert.Equal(rooms.Count, reached.Count);
             }
         }
     }

@@ -104,4 +104,21 @@ public class MenuTests
         Assert.Equal(KeyCode.Q, InputManager.GetLeftCode());
         Assert.Equal("Q", GameRun.Find<Button>("LeftButton").GetComponentInChildren<TextMeshProUGUI>().text);
     }
+
+    [Fact]
+    public void AReboundMenuControlPausesTheGameAndEscapeNoLonger()
+    {
+        using var run = new GameRun();
+        run.ToMenu();
+        run.Click("MenuButton");
+        run.Press(KeyCode.M);
+        run.Click("NewGameButton");
+        run.Press(KeyCode.Escape);
+        Assert.False(GameManager.Instance.IsGamePaused);
+        run.Press(KeyCode.M);
+        Assert.True(GameManager.Instance.IsGamePaused);
+        Assert.True(GameObject.Find("PauseMenuUI") != null);
+        run.Press(KeyCode.M);
+        Assert.False(GameManager.Instance.IsGamePaused);
+    }
 }

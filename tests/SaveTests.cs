@@ -84,6 +84,20 @@ public class SaveTests
         AssertRun(rooms);
     }
 
+    [Fact]
+    public void AfterContinueOnAnArrowLevelItsMelodyStillCasts()
+    {
+        using var run = new GameRun();
+        run.NewGame();
+        run.ToLevel(1);
+        run.QuitToMenuAndContinue();
+        Partition erebe = CustomDictionary.m_partitions[2];
+        Assert.Single(GM.m_knownPartitions, p => p == erebe);
+        run.Play(erebe);
+        Assert.Equal(EPlayerState.Moving, GM.m_player.m_playerState);
+        Assert.Equal(erebe.GetDelay(), erebe.GetCurrentDelay());
+    }
+
     static void AssertRun(System.Collections.Generic.Dictionary<Vector2Int, (string, bool)> rooms)
     {
         Assert.Equal("Game", GameRun.Scene);
