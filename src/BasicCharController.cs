@@ -63,8 +63,8 @@ public class BasicCharController : Spawnable
         {
             if (needAnimation)
             {
-                // The animated lift offset is 0.05 up, while the instant path and Lift use 1 up.
-                StartCoroutine(MovementMaker.MoveAnimated(m_lifted.transform, transform.position + new Vector3(0, .05f, 0), animationSpeed));
+                // The lifted object goes 1 above the new node, as on the instant path and in Lift.
+                StartCoroutine(MovementMaker.MoveAnimated(m_lifted.transform, (Vector3)node.m_position + new Vector3(0, 1, 0), animationSpeed));
             } else
             {
                 m_lifted.transform.position = transform.position + new Vector3(0, 1, 0);
@@ -124,9 +124,9 @@ public class BasicCharController : Spawnable
             return true;
         }
 
-        // Past this point nodeToTarget is assumed non-null. Doors cannot be taken while carrying
-        // an object.
-        if (nodeToTarget.GetObject() != null && (object)m_lifted == null)
+        // A null nodeToTarget (the grid's edge) blocks the move. Doors cannot be taken while
+        // carrying an object.
+        if (nodeToTarget != null && nodeToTarget.GetObject() != null && (object)m_lifted == null)
         {
             if (nodeToTarget.GetObject().GetType() == typeof(Door))
             {
@@ -397,6 +397,8 @@ public class BasicCharController : Spawnable
         Animator fadeAnimator = GameObject.Find("BlackFade").GetComponent<Animator>();
 
         fadeAnimator.SetTrigger("FadeIn");
+        // The animator takes the trigger at its next update, so the fade's state is read a frame on.
+        yield return null;
 
         // Waits for the fade clip's length plus 0.5 s before switching scenes.
         yield return new WaitForSeconds(fadeAnimator.GetCurrentAnimatorStateInfo(0).length + 0.5f);

@@ -53,9 +53,9 @@ public class EndlessCorridor : MonoBehaviour
     {
         yield return new WaitForSeconds(.5f);
         Vector3 target = m_eurydice.transform.position + new Vector3(1.6f, 0, 0);
-        // Started and also advanced here, so MoveNext runs the same enumerator twice per frame.
+        // Waits while the engine runs the move, one step a frame; the loop then finds it finished.
         IEnumerator move = MovementMaker.MoveAnimated(m_eurydice.transform, target, 1);
-        StartCoroutine(move);
+        yield return StartCoroutine(move);
         while (move.MoveNext())
         {
             yield return null;

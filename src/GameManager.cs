@@ -160,8 +160,9 @@ public class GameManager : MonoBehaviour
         m_tilemap = GameObject.Find("Tilemap").GetComponentInChildren<UnityEngine.Tilemaps.Tilemap>();
         for (int i = 0; i < playerData.m_knownPartitions.Length; ++i)
         {
-            Debug.Log(CustomDictionary.GetPartition(playerData.m_knownPartitions[i]).name);
+            // GetPartition draws the melody's notes on the lyre, so it is called once.
             Partition partition = CustomDictionary.GetPartition(playerData.m_knownPartitions[i]);
+            Debug.Log(partition.name);
             // m_partitionCharge is indexed in step with m_knownPartitions, so both saved arrays
             // must have equal length.
             partition.SetCurrentDelay(playerData.m_partitionCharge[i]);
@@ -307,8 +308,8 @@ public class GameManager : MonoBehaviour
 
     IEnumerator MinotaureActions(Enemy minotaure)
     {
-        // The Minotaure acts alone through its own three phases, and this path never calls
-        // EndTurn, so traps, stun, spawns and player damage are not processed on these turns.
+        // The Minotaure acts alone through its own three phases; its ActAttack then hands on to
+        // EnemyActions, or to WaitForEndOfMovement after a charge, and those call EndTurn.
         yield return WaitForEnnemiesToPlay(minotaure.ActPrepareAttack(), EPlayerState.EnnemyPreparing);
         yield return WaitForEnnemiesToPlay(minotaure.ActMove(), EPlayerState.EnnemyMoving);
         yield return WaitForEnnemiesToPlay(minotaure.ActAttack(), EPlayerState.EnnemyAttacking);

@@ -117,6 +117,8 @@ public class Hades : Enemy
         yield return new WaitForSeconds(2);
         Animator animator = GameObject.Find("BlackFade").GetComponent<Animator>();
         animator.SetTrigger("FadeIn");
+        // The animator takes the trigger at its next update, so the fade's state is read a frame on.
+        yield return null;
         // Waits for the fade clip's length plus a margin before the scene changes.
         yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length + 0.5f);
         // The GameManager is destroyed so the next scene does not keep the old run's state.

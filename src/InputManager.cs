@@ -217,22 +217,28 @@ public static class InputManager
 
     // USEFULL FUNCTIONS
     static bool wasHorizontalDown = false;
+    static int horizontalDownFrame = -1;
     /// <summary>
     /// Returns 1 or -1 only on the frame the axis first crosses 0.5 in magnitude, then 0 until it
-    /// falls back inside (-0.5, 0.5). The latch is shared, so calling both GetLeftDown and
-    /// GetRightDown in one frame lets only the first see the edge.
+    /// falls back inside (-0.5, 0.5). The edge is kept for its whole frame, so GetLeftDown and
+    /// GetRightDown called in one frame both see it.
     /// </summary>
     static int GetHorizontalAxisDown() {
         if (wasHorizontalDown) {
+            if (horizontalDownFrame == Time.frameCount) {
+                return Input.GetAxis("Horizontal") > 0 ? 1 : -1;
+            }
             if (Input.GetAxis("Horizontal") < 0.5f && Input.GetAxis("Horizontal") > -0.5f) {
                 wasHorizontalDown = false;
             }
         } else {
             if (Input.GetAxis("Horizontal") > 0.5f) {
                 wasHorizontalDown = true;
+                horizontalDownFrame = Time.frameCount;
                 return 1;
             } else if (Input.GetAxis("Horizontal") < -0.5f) {
                 wasHorizontalDown = true;
+                horizontalDownFrame = Time.frameCount;
                 return -1;
             }
         }
@@ -240,21 +246,27 @@ public static class InputManager
     }
 
     static bool wasVerticalDown = false;
+    static int verticalDownFrame = -1;
     /// <summary>
     /// Same latch as the horizontal case; positive is up, so 0.7 gives 1 once, and the axis must
     /// drop below 0.5 before it can fire again.
     /// </summary>
     static int GetVerticalAxisDown() {
         if (wasVerticalDown) {
+            if (verticalDownFrame == Time.frameCount) {
+                return Input.GetAxis("Vertical") > 0 ? 1 : -1;
+            }
             if (Input.GetAxis("Vertical") < 0.5f && Input.GetAxis("Vertical") > -0.5f) {
                 wasVerticalDown = false;
             }
         } else {
             if (Input.GetAxis("Vertical") > 0.5f) {
                 wasVerticalDown = true;
+                verticalDownFrame = Time.frameCount;
                 return 1;
             } else if (Input.GetAxis("Vertical") < -0.5f) {
                 wasVerticalDown = true;
+                verticalDownFrame = Time.frameCount;
                 return -1;
             }
         }

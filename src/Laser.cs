@@ -44,6 +44,7 @@ public class Laser : Projectile
     {
         Node node = GameManager.Instance.m_customGrid.GetDirectionNode(startingPoint, direction);
         List<Node> targets = new List<Node>();
+        EDirection firstDirection = direction;
         if (node != null)
         {
             // StopCondition also records bounces, which is why the scan is direction-aware.
@@ -53,12 +54,20 @@ public class Laser : Projectile
                 {
                     targets.Add(node);
                 }
-                node = GameManager.Instance.m_customGrid.GetDirectionNode(node, direction);
+                Node nextNode = GameManager.Instance.m_customGrid.GetDirectionNode(node, direction);
+                // At the grid's edge the last node on the grid ends the path.
+                if (nextNode == null)
+                {
+                    break;
+                }
+                node = nextNode;
             }
         }
-        // The stop node is recorded last and may be null if the path runs off the grid.
+        // The stop node is recorded last. The bounces turned the laser, so it is pointed back
+        // along its first segment.
         steps.Add(node);
         endingPoint = steps[0];
+        SetDirection(firstDirection);
         return targets;
     }
 

@@ -30,9 +30,9 @@ public class LiftableObject : Spawnable
     {
         if(m_isDestroyable && eAttackType == EAttackType.Explosive)
         {
-            // Destroy(this) removes only this component, not the GameObject. Rock overrides this
-            // with its own handling.
-            Destroy(this);
+            // The whole object goes, not only this component. Rock overrides this with its own
+            // handling.
+            Destroy(gameObject);
         }
     }
 

@@ -37,7 +37,7 @@ public class Projectile : AttackAnimationObject
 
     /// <summary>
     /// Advances from the tile after startingPoint while tiles are empty or hold an invisible
-    /// object; the first other tile is the end, or null at the grid edge.
+    /// object; the first other tile is the end, or the last tile at the grid edge.
     /// </summary>
     public virtual List<Node> FindEnd()
     {
@@ -46,12 +46,13 @@ public class Projectile : AttackAnimationObject
         {
             while (StopCondition(nextNode))
             {
-                nextNode = GameManager.Instance.m_customGrid.GetDirectionNode(nextNode, direction);
-                if (nextNode == null)
+                Node node = GameManager.Instance.m_customGrid.GetDirectionNode(nextNode, direction);
+                if (node == null)
                 {
                     Debug.Log("=================> PBM");
                     break;
                 }
+                nextNode = node;
             }
         }
 

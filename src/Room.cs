@@ -32,12 +32,12 @@ public class Room : ScriptableObject
     {
         m_roomSize = new Vector2Int(m_layout.width, m_layout.height);
 
-        // An entrance is a pure red pixel at the middle of an edge. The Up and Right checks sample
-        // one past the last row or column, at height and width.
+        // An entrance is a pure red pixel at the middle of an edge; Up and Right read the last row
+        // and column.
         m_hasEntranceDown = (m_layout.GetPixel(m_roomSize.x / 2, 0) == Color.red);
-        m_hasEntranceUp = (m_layout.GetPixel(m_roomSize.x / 2, m_roomSize.y) == Color.red);
+        m_hasEntranceUp = (m_layout.GetPixel(m_roomSize.x / 2, m_roomSize.y - 1) == Color.red);
         m_hasEntranceLeft = (m_layout.GetPixel(0, m_roomSize.y / 2) == Color.red);
-        m_hasEntranceRight = (m_layout.GetPixel(m_roomSize.x, m_roomSize.y / 2) == Color.red);
+        m_hasEntranceRight = (m_layout.GetPixel(m_roomSize.x - 1, m_roomSize.y / 2) == Color.red);
     }
 
     public void UpdateEnemisCount(int newEnemiesCount)

@@ -98,6 +98,8 @@ public class UICinematique : MonoBehaviour
 
     private void LeftCinematique()
     {
+        // Stops Update, so further key presses do not queue the next scene's load again.
+        enabled = false;
         UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex + 1);
     }
     private void ChangementTexte()

@@ -119,8 +119,12 @@ public class UIDialogue : MonoBehaviour
         {
             StopCoroutine(m_moveSecondCharacterToRight);
         }
-        // Only the handle is cleared, not the coroutine; Display waits on this field being null
-        // before going on.
+        // A pending choice is stopped with the old dialogue, so it cannot start that dialogue's
+        // branch later.
+        if (m_chose != null)
+        {
+            StopCoroutine(m_chose);
+        }
         m_chose = null;
 
         // Cinematic mode skips the portrait slide and grows the text panel at once; otherwise the
@@ -476,6 +480,7 @@ public class UIDialogue : MonoBehaviour
     /// </summary>
     private IEnumerator Chose(int dialogueID)
     {
+        SetTransparency(m_choice1, 1f);
         SetTransparency(m_choice2, 0.6f);
         int choice = 1;
         while (!InputManager.GetInteract() && !InputManager.GetLyre())

@@ -280,7 +280,7 @@ public class UIMarchand : MonoBehaviour
 
     /// <summary>
     /// fillAmount = 1 - current/delay; for example delay 4, current 1 gives 0.75. Gauges at delay 0
-    /// are already full and are skipped.
+    /// are shown full and are not charged for.
     /// </summary>
     public void UpJauges(bool achat = false)
     {
@@ -290,17 +290,22 @@ public class UIMarchand : MonoBehaviour
         {
             Partition partition = partitions[i];
             int current = partition.GetCurrentDelay();
+            Transform slot = m_canvas.transform.Find("FondJoueur/InfosJoueur/Partitions/" + partition.name + "/Partition/Jauge");
             if (current > 0)
             {
                 if (achat)
                     partition.SetCurrentDelay(current - 1);
-                Transform slot = m_canvas.transform.Find("FondJoueur/InfosJoueur/Partitions/" + partition.name + "/Partition/Jauge");
                 if (slot != null)
                 {
                     // GetDelay must be non-zero here, or the division gives NaN.
                     slot.gameObject.GetComponent<Image>().fillAmount = 1f - ((float)partition.GetCurrentDelay()/(float)partition.GetDelay());
                     allFull = false;
                 }
+            }
+            else if (slot != null)
+            {
+                // A gauge refilled in play since the last visit is shown full again.
+                slot.gameObject.GetComponent<Image>().fillAmount = 1f;
             }
         }
     }

@@ -93,6 +93,8 @@ public class SaveTests
         run.QuitToMenuAndContinue();
         Partition erebe = CustomDictionary.m_partitions[2];
         Assert.Single(GM.m_knownPartitions, p => p == erebe);
+        // Its notes are drawn once on the lyre, not once for each lookup.
+        Assert.Equal(erebe.m_notes.Count, GM.m_partitionsPlot.Single(p => p.m_name == erebe.name).boiteANotes.transform.childCount);
         run.Play(erebe);
         Assert.Equal(EPlayerState.Moving, GM.m_player.m_playerState);
         Assert.Equal(erebe.GetDelay(), erebe.GetCurrentDelay());
