@@ -53,9 +53,8 @@ public class EndlessCorridor : MonoBehaviour
     {
         yield return new WaitForSeconds(.5f);
         Vector3 target = m_eurydice.transform.position + new Vector3(1.6f, 0, 0);
-        // Waits while the engine runs the move, one step a frame; the loop then finds it finished.
+        // Advanced only here, one step a frame.
         IEnumerator move = MovementMaker.MoveAnimated(m_eurydice.transform, target, 1);
-        yield return StartCoroutine(move);
         while (move.MoveNext())
         {
             yield return null;
