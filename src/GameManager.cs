@@ -83,6 +83,11 @@ public class GameManager : MonoBehaviour
 
     void Awake()
     {
+        // Saved options are applied only by the program's first GameManager, and only when a save
+        // exists; later ones find the options already in use, and with no save inputs and volumes
+        // keep their defaults. Key codes are stored as ints and cast back.
+        OptionData data = Instance == null ? SaveSystem.LoadOptions() : null;
+
         // A newer GameManager replaces the older one rather than being discarded, so the most
         // recent scene's manager always wins.
         if (Instance != null)
@@ -91,10 +96,6 @@ public class GameManager : MonoBehaviour
         }
         Instance = this;
         DontDestroyOnLoad(gameObject);
-
-        // Saved options are applied only when a save exists; otherwise inputs and volumes keep
-        // their defaults. Key codes are stored as ints and cast back.
-        OptionData data = SaveSystem.LoadOptions();
 
         if (data != null)
         {

@@ -106,6 +106,23 @@ public class MenuTests
     }
 
     [Fact]
+    public void WithSavedOptionsAChangeInTheMenuHoldsAfterNewGame()
+    {
+        var run = new GameRun();
+        run.ToMenu();
+        run.Slide("SpeedSlider", 0.2f);
+
+        using var next = run.Restart();
+        next.ToMenu();
+        next.Slide("SpeedSlider", 0.9f);
+        next.Click("MenuButton");
+        next.Press(KeyCode.M);
+        next.Click("NewGameButton");
+        Assert.Equal(0.3f, GameManager.tempsAction, 3);
+        Assert.Equal(KeyCode.M, InputManager.GetMenuCode());
+    }
+
+    [Fact]
     public void AReboundMenuControlPausesTheGameAndEscapeNoLonger()
     {
         using var run = new GameRun();
